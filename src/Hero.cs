@@ -451,7 +451,7 @@ public class Hero : CreatureBase {
 			if (HasPowerup(Powerup.BroodwichLoot1)) {
 				broodwichPct += 3;
 			}
-			if (HasPowerup(Powerup.BroodwichLoot1)) {
+			if (HasPowerup(Powerup.BroodwichLoot2)) {
 				broodwichPct += 3;
 			}
 

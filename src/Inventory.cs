@@ -326,6 +326,11 @@ public class Inventory : MonoBehaviour
 		return null;
 	}
 	
+	public bool AddItem(string itemID, int nCopies)
+	{
+		return AddItem(itemID, nCopies, true);
+	}
+	
 	/// <summary>
 	/// With animate set and no flight running, the copies are only queued for the flight and true
 	/// is returned at once; if a flight is already running they are added straight away.

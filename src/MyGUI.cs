@@ -523,6 +523,10 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 		SetMessageText(msg,duration,"hero",true);
 	}
 	
+	public void SetMessageText(string msg, float duration, string iconName) {
+		SetMessageText(msg, duration, iconName, false);
+	}
+	
 	public void SetMessageText(string msg, float duration, string iconName, bool positionHigh) {
 		ClearMessageText();
 		

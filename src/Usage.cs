@@ -129,7 +129,7 @@ public class Usage {
 		
 		// Animation can be skipped by the caller, in which case the interruption check below is
 		// skipped too.
-		if (usageConfig.doAnimation != UsageEnum.Nothing && !ignoreAnimation) {
+		if (usageConfig.doAnimation != UsageEnum.None && !ignoreAnimation) {
 			switch (usageConfig.doAnimation)
 			{
 				case UsageEnum.PayRespects:
@@ -150,7 +150,7 @@ public class Usage {
 			}
 		}
 		
-		if (usageConfig.doSfx != UsageSfxEnum.Nothing)
+		if (usageConfig.doSfx != UsageSfx.None)
 		{
 			Hero.instance.DoUsageSfx(usageConfig.doSfx);
 		}
