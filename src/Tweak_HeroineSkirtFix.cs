@@ -16,6 +16,6 @@ public class Tweak_HeroineSkirtFix : MonoBehaviour {
 		
 		// Triangles of the first submesh only.
 		int[] tris = mesh.GetTriangles(0);
-		print("There are " + tris.Length + " triangles!");
+		print("There are " + tris.Length / 3 + " triangles!");
 	}
 }
