@@ -90,7 +90,7 @@ public class RotatingStatue : Selectable {
 		if (letterToRotateTo == (char)0) {
 			// we're not rotating anyway
 
-			if (letter == curDirectionLetter[0] && !inSetupMove) {
+			if (!inSetupMove && letter == curDirectionLetter[0]) {
 				yield break;
 			}
 		}
