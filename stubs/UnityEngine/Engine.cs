@@ -433,7 +433,6 @@ namespace UnityEngine
 		public static float time { get { return inFixedStep ? fixedTime : frameTime; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
 		public static float timeSinceLevelLoad { get { return levelTime; } }
-		public static float realtimeSinceStartup { get { return frameCount / 60f; } }
 
 		internal static void Reset()
 		{
@@ -449,7 +448,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.AddLog(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Host.AddLog("Warning: " + message); }
 		public static void LogError(object message) { Host.AddLog("Error: " + message); }
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out v) ? v : 0;
 		}
 
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetMouseButton(int button) { return mouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public WWW(string url) { this.url = url; }
 
 		public string url { get; private set; }
-		public bool isDone { get { return true; } }
 		public float progress { get { return 1; } }
 		public string error { get { return "Couldn't connect to " + url + ": the stand-in has no network"; } }
 		public string text { get { return string.Empty; } }

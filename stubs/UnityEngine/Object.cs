@@ -230,8 +230,6 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
 
-		public void StopAllCoroutines() { Engine.StopCoroutine(this, null); }
-
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -266,8 +264,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-		public int childCount { get { return children.Count; } }
 
 		public Vector3 position {
 			get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }

@@ -129,7 +129,6 @@ namespace UnityEngine
 
 		public void AddRelativeForce(Vector3 force) { velocity += transform.TransformDirection(force) / mass; }
 
-		public void AddForce(Vector3 force) { velocity += force / mass; }
 	}
 
 	public class Collision

@@ -41,7 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float pixelWidth { get { return pixelRect.width; } }
 		public float pixelHeight { get { return pixelRect.height; } }
 
 		float TanHalfFov { get { return (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
@@ -73,7 +72,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1;
 	}
 
 	public class Material : Object
