@@ -284,7 +284,6 @@ namespace UnityEngine
 			Broadcast("Update", true);
 			Resume(WaitFrame);
 			Resume(WaitTime);
-			Resume(WaitOther);
 			Broadcast("LateUpdate", true);
 			GUI.BeginOnGUIPass();
 			Broadcast("OnGUI", true);
