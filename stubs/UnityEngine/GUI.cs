@@ -125,8 +125,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { Label(position, new GUIContent(text), skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text), style); }
 		public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image), skin.label); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, new GUIContent(image), style); }
-		public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style)
 		{
 			Record("Label", position, content, string.IsNullOrEmpty(content.text) ? color : Tint(style.normal.textColor));
@@ -136,23 +134,17 @@ namespace UnityEngine
 		public static void Box(Rect position, string text, GUIStyle style) { Box(position, new GUIContent(text), style); }
 		public static void Box(Rect position, Texture image) { Box(position, new GUIContent(image), skin.box); }
 		public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, new GUIContent(image), style); }
-		public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
 		public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, content, color); }
 
 		public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text), skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
-		public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), skin.button); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
-		public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style)
 		{
 			Record("Button", position, content, color);
 			return Clicked(content);
 		}
 
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, new GUIContent(text), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, new GUIContent(text), style); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
 		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
 		{
 			if (Clicked(content))
@@ -304,21 +296,17 @@ namespace UnityEngine
 
 		public static void Label(string text) { Label(new GUIContent(text), GUI.skin.label); }
 		public static void Label(string text, GUIStyle style) { Label(new GUIContent(text), style); }
-		public static void Label(Texture image) { Label(new GUIContent(image), GUI.skin.label); }
 		public static void Label(GUIContent content, GUIStyle style) { GUI.Label(ControlRect(content, style), content, style); }
 
-		public static void Box(string text) { Box(new GUIContent(text), GUI.skin.box); }
 		public static void Box(string text, GUIStyle style) { Box(new GUIContent(text), style); }
 		public static void Box(GUIContent content, GUIStyle style) { GUI.Box(ControlRect(content, style), content, style); }
 
 		public static bool Button(string text) { return Button(new GUIContent(text), GUI.skin.button); }
 		public static bool Button(string text, GUIStyle style) { return Button(new GUIContent(text), style); }
-		public static bool Button(Texture image) { return Button(new GUIContent(image), GUI.skin.button); }
 		public static bool Button(Texture image, GUIStyle style) { return Button(new GUIContent(image), style); }
 		public static bool Button(GUIContent content, GUIStyle style) { return GUI.Button(ControlRect(content, style), content, style); }
 
 		public static bool Toggle(bool value, string text) { return Toggle(value, new GUIContent(text), GUI.skin.toggle); }
-		public static bool Toggle(bool value, string text, GUIStyle style) { return Toggle(value, new GUIContent(text), style); }
 		public static bool Toggle(bool value, GUIContent content, GUIStyle style) { return GUI.Toggle(ControlRect(content, style), value, content, style); }
 
 		public static int Toolbar(int selected, string[] texts)

@@ -123,22 +123,17 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
 		public bool useGravity = true;
-		public bool isKinematic;
 
-		public void AddRelativeForce(Vector3 force) { velocity += transform.TransformDirection(force) / mass; }
-
+		public void AddRelativeForce(Vector3 force) { velocity += transform.TransformDirection(force); }
 	}
 
 	public class Collision
 	{
 		public Collider collider;
-		public Vector3 relativeVelocity;
 
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.GetComponent<Rigidbody>(); } }
 	}
 
 	public struct Ray
@@ -210,7 +205,7 @@ namespace UnityEngine
 			contacts.RemoveWhere(pair => !pair.Item1.Live || !pair.Item2.Live);
 			foreach (GameObject go in Engine.SceneObjects()) {
 				Rigidbody body = go.GetComponent<Rigidbody>();
-				if (body == null || body.isKinematic)
+				if (body == null)
 					continue;
 				if (body.useGravity)
 					body.velocity += gravity * dt;
@@ -230,13 +225,10 @@ namespace UnityEngine
 					if (!Overlap(own.Min(), own.Max(), c.Min(), c.Max())) {
 						contacts.Remove((own, c));
 					} else if (contacts.Add((own, c))) {
-						Rigidbody other = c.GetComponent<Rigidbody>();
 						Collision toBody = new Collision();
 						toBody.collider = c;
-						toBody.relativeVelocity = body.velocity - (other != null ? other.velocity : Vector3.zero);
 						Collision toOther = new Collision();
 						toOther.collider = own;
-						toOther.relativeVelocity = toBody.relativeVelocity * -1;
 						Engine.Send(go, "OnCollisionEnter", toBody);
 						Engine.Send(c.gameObject, "OnCollisionEnter", toOther);
 					}
