@@ -258,10 +258,6 @@ public static class Levels
 		pause.skin = skin;
 		pause.FPS = fps;
 
-		GameObject bgm = new GameObject("Bgm");
-		bgm.AddComponent<AudioSource>();
-		bgm.AddComponent<Bgm>();
-
 		GameObject sparkler = new GameObject("ItemSparkler");
 		sparkler.AddComponent<ParticleEmitter>().emit = false;
 		sparkler.AddComponent<ItemSparkler>();

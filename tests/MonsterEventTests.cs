@@ -48,6 +48,9 @@ public class MonsterEventTests
 		World.P1();
 		Event_GraveyardQuests e = null;
 		World.Add(() => {
+			GameObject bgm = new GameObject("Bgm");
+			bgm.AddComponent<AudioSource>();
+			bgm.AddComponent<Bgm>();
 			e = Region(null, -20).AddComponent<Event_GraveyardQuests>();
 			e.eventCamera = EventCamera();
 			e.monsterSpawnSpot = Levels.Child(e.gameObject, "SpawnSpot", new Vector3(0, 0, -20)).transform;
