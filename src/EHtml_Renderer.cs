@@ -177,8 +177,8 @@ public class EHtml_Renderer {
 		foreach (Drawn img in images) {
 			GUI.DrawTexture(new Rect(r.x + img.rect.x, r.y + img.rect.y, img.rect.width, img.rect.height), img.texture);
 		}
+		GUIStyle s = new GUIStyle(style);
 		foreach (Drawn run in runs) {
-			GUIStyle s = new GUIStyle(style);
 			s.normal.textColor = run.color;
 			GUI.Label(new Rect(r.x + run.rect.x, r.y + run.rect.y, run.rect.width, run.rect.height), run.text, s);
 		}

@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		static Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static int buildDepth;
 		internal static string pendingLevel;
 		static bool inEndOfFrame;
@@ -69,9 +69,8 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMessage(Type type, string name, int nArgs)
 		{
-			string key = type.FullName + ":" + name + ":" + nArgs;
 			MethodInfo found;
-			if (messageCache.TryGetValue(key, out found))
+			if (messageCache.TryGetValue((type, name, nArgs), out found))
 				return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -82,7 +81,7 @@ namespace UnityEngine
 				if (found != null)
 					break;
 			}
-			messageCache[key] = found;
+			messageCache[(type, name, nArgs)] = found;
 			return found;
 		}
 
