@@ -161,7 +161,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void Blend(string animation, float targetWeight = 1, float fadeLength = 0.3f)
+		public void Blend(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state != null)

@@ -25,9 +25,7 @@ namespace UnityEngine
 		public WWW(string url) { this.url = url; }
 
 		public string url { get; private set; }
-		public float progress { get { return 1; } }
 		public string error { get { return "Couldn't connect to " + url + ": the stand-in has no network"; } }
-		public string text { get { return string.Empty; } }
 	}
 
 	public static partial class Host

@@ -148,8 +148,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
-
-		public override string ToString() { return "Origin: " + origin + ", Dir: " + direction; }
 	}
 
 	public struct RaycastHit
@@ -157,8 +155,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public float distance;
-
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -192,11 +188,6 @@ namespace UnityEngine
 				hitInfo.point = ray.GetPoint(t);
 			}
 			return found;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
 		internal static void Step()
