@@ -99,6 +99,7 @@ public static class Levels
 		Daltavik daltavik = sponsor.AddComponent<Daltavik>();
 		daltavik.logo = Tex("sponsor_logo", 200, 100);
 		daltavik.url_base = SponsorUrl;
+		new GameObject("PlaytomicInit").AddComponent<PlaytomicInit>();
 	}
 
 	static void Introduction()
@@ -203,6 +204,7 @@ public static class Levels
 	public static GameObject LootTemplate(string name, string usageName, string usageParams)
 	{
 		GameObject go = Box(name, Vector3.zero, Vector3.one, true);
+		go.layer = 0;
 		go.AddComponent<Renderer>();
 		Loot loot = go.AddComponent<Loot>();
 		loot.entityName = name;
@@ -260,7 +262,7 @@ public static class Levels
 
 		GameObject sparkler = new GameObject("ItemSparkler");
 		sparkler.AddComponent<ParticleEmitter>().emit = false;
-		sparkler.AddComponent<ItemSparkler>();
+		sparkler.AddComponent<ItemSparkler>().chanceOfSparkles = 0;
 
 		GameObject respawn = new GameObject("RespawnSpot");
 
@@ -321,6 +323,7 @@ public static class Levels
 		flowerSel.usageNames = new UsageInfo[] { take };
 
 		GameObject bone = Box("Bone", new Vector3(-3, 0, 6), Vector3.one, true);
+		bone.layer = 0;
 		bone.AddComponent<Renderer>();
 		Loot boneLoot = bone.AddComponent<Loot>();
 		boneLoot.entityName = "Bone";

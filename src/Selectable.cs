@@ -54,6 +54,7 @@ public class Selectable : MonoBehaviour {
 		// "-" marks objects that are never saved, so their deletion flag is not read.
 		if (saveID != string.Empty && saveID != "-" && GameState.instance.GetStateFlag("Deleted_" + saveID) == 1) {
 			// it was deleted at some point
+			gameObject.active = false;
 			DestroyObject(gameObject);
 		}
 	}

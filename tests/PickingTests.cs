@@ -35,6 +35,15 @@ public class PickingTests
 		Host.Frame();
 		Assert.True(Host.Shows("(Get Closer To Use.)"));
 		Assert.DoesNotContain(Host.LastScreen, e => e.Text == "Take");
+
+		GameObject bone = (GameObject)Object.Instantiate(Hero.instance.lootProfiles[0].template, new Vector3(-1, 0, 3), Quaternion.identity);
+		PointAt(bone);
+		Button(true);
+		Button(false);
+		Host.QueueClick("Pick Up");
+		Host.Run(1);
+		Assert.Equal(1, Inventory.instance.GetNumItems("bone"));
+		Assert.False(bone);
 	}
 
 	[Fact]

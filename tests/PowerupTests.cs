@@ -44,6 +44,8 @@ public class PowerupTests
 		Hero hero = Hero.instance;
 		InputDrive drive = hero.GetComponent<InputDrive>();
 		float speed = drive.speed, turbo = drive.turboSpeed;
+		ItemSparkler sparkler = GameObject.Find("ItemSparkler").GetComponent<ItemSparkler>();
+		Assert.Equal(0f, sparkler.chanceOfSparkles);
 		foreach (Powerup p in new Powerup[] { Powerup.MaxHealth1, Powerup.MaxHealth2, Powerup.Sprinter1, Powerup.Sprinter2,
 			Powerup.WaterMiser1, Powerup.Regeneration1, Powerup.Regeneration2, Powerup.BoneSaver, Powerup.SixthSense1 })
 			hero.AddPowerup(p);
@@ -55,7 +57,7 @@ public class PowerupTests
 		Assert.Equal(30, hero.maxPotions);
 		Assert.Equal(1.5f, hero.rechargeHealthDelay, 3);
 		Assert.Equal(0.5f, hero.chanceToConsumeBone, 3);
-		Assert.Equal(0.1f, GameObject.Find("ItemSparkler").GetComponent<ItemSparkler>().chanceOfSparkles, 3);
+		Assert.Equal(0.1f, sparkler.chanceOfSparkles, 3);
 	}
 
 	[Fact]

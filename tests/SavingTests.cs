@@ -19,8 +19,9 @@ public class SavingTests
 		Assert.False(wall.active);
 
 		Hero.instance.AddPowerup(Powerup.MaxHealth1);
+		Hero.instance.transform.position = new Vector3(-3, 0, 6);
+		Host.Run(0.2f);
 		Hero.instance.curHealth = 42;
-		Hero.instance.transform.position = new Vector3(3, 0, 7);
 		Inventory.instance.AddItem("spoon", 2, false);
 		Statistics.instance.FoundSpoon();
 		PauseMenu.instance.IsGameMuted = true;
@@ -33,8 +34,9 @@ public class SavingTests
 
 		Assert.Equal(42, Hero.instance.curHealth);
 		Assert.Equal(150, Hero.instance.maxHealth);
-		Assert.Equal(7f, Hero.instance.transform.position.z, 2);
+		Assert.Equal(6f, Hero.instance.transform.position.z, 2);
 		Assert.Equal(2, Inventory.instance.GetNumItems("spoon"));
+		Assert.Equal(1, Inventory.instance.GetNumItems("bone"));
 		Assert.Equal(1, Inventory.instance.GetNumItems("phone1"));
 		Assert.Equal(1, Statistics.instance.nSpoons);
 		Assert.True(PauseMenu.instance.IsGameMuted);

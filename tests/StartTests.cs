@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +112,7 @@ public class StartTests
 		Assert.Contains("CustomMetric VisitSponsor p1", Playtomic.Log.Events);
 		Host.QueueClick("New Game");
 		Host.Run(0.1f);
+		Assert.Equal(new[] { "View", "Play" }, Playtomic.Log.Events.Where(e => e == "View" || e == "Play"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Continue", -1));
 		Assert.True(Host.Shows("Loading..."));
 		Host.Run(1.2f);
