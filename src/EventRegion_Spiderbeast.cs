@@ -220,8 +220,8 @@ public class EventRegion_Spiderbeast : MonoBehaviour
 	private void OnTriggerEnter(Collider byWho)
 	{
 		// The state flag makes the event run at most once, and it is set before the coroutine
-		// starts. The trigger does not check which collider entered.
-		if( ! GameState.instance.IsState( "Event_Spiderbeast" ) )
+		// starts. Only the hero starts it.
+		if( ! GameState.instance.IsState( "Event_Spiderbeast" ) && byWho.gameObject == Hero.instance.gameObject )
 		{
 			GameState.instance.SetStateFlag( "Event_Spiderbeast", 1 );          
 			StartCoroutine( EngageEvent() );

@@ -11,8 +11,8 @@ public class EventRegion_Spiderbeast_End : MonoBehaviour
 	
 	private void OnTriggerEnter(Collider byWho)
 	{
-		// With no start object assigned, entering this trigger does nothing.
-		if( eventStartObject ){
+		// Only the hero counts, and with no start object assigned entering this trigger does nothing.
+		if( eventStartObject && byWho.gameObject == Hero.instance.gameObject ){
 			eventStartObject.GetComponent<EventRegion_Spiderbeast>().heroGotToEnd = true;
 		}
 	}

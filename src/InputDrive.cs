@@ -33,6 +33,7 @@ public class InputDrive : MonoBehaviour {
 
 	private bool				wasTryingToUseRunKey = false;
 	private bool				wasTryingToUseJumpKey = false;
+	private bool				wasTryingToMouseTurn = false;
 	private float				curJumpDuration = 0;	// remaining duration of jump
 	private float				waterlineY;
 	private GameObject			appearanceObject;
@@ -82,6 +83,9 @@ public class InputDrive : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Space)) {
 			wasTryingToUseJumpKey = true;
 		}
+		if (Input.GetMouseButtonDown(1)) {
+			wasTryingToMouseTurn = true;
+		}
 	}
 
 	void FixedUpdate()
@@ -113,7 +117,7 @@ public class InputDrive : MonoBehaviour {
 
 		//-------------------------------------
 		// mouse turn mode
-		if (Input.GetMouseButtonDown(1) && !MyGUI.IsMouseOverGUI) {
+		if (wasTryingToMouseTurn && !MyGUI.IsMouseOverGUI) {
 			Screen.lockCursor = true;
 			isMouseTurning = true;
 
@@ -359,6 +363,7 @@ public class InputDrive : MonoBehaviour {
 		transform.rotation = appearanceObject.transform.rotation;
 
 		wasTryingToUseJumpKey = false;
+		wasTryingToMouseTurn = false;
 	}
 
 	public void OnEnterWater()

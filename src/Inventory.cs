@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Text;
 
 /// <summary>
-/// Fold-out item list in the HUD. The backing array holds 64 stacks and nothing bounds nItems
-/// against it, so each new stack takes one of those slots.
+/// Fold-out item list in the HUD. The backing array starts with 64 stacks and doubles when a new
+/// stack needs more.
 /// </summary>
 public class Inventory : MonoBehaviour
 {
@@ -370,6 +370,8 @@ public class Inventory : MonoBehaviour
 			{
 				newItem.curStackSize = Mathf.Min(nCopies, newItem.maxStackSize);
 				nCopies -= newItem.curStackSize;
+				if (nItems == items.Length)
+					System.Array.Resize(ref items, nItems * 2);
 				items[nItems++] = newItem;
 			}
 			else
@@ -595,6 +597,9 @@ public class Inventory : MonoBehaviour
 	public void Load()
 	{
 		nItems = 0;
+		SelectItem(-1);
+		curPage = 0;
+		animatingItemDuration = 0;
 		string[] invPersist = GameState.instance.LoadString("Inventory", string.Empty).Split('~');
 		// The trailing ~ leaves an empty last field, which Length-1 skips; an empty save gives no
 		// pairs.

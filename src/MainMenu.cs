@@ -161,8 +161,10 @@ public class MainMenu : MonoBehaviour {
 			audio.Play();
 		}
 	
-		// Re-read because the intro rise may have been cut short by an early click.
+		// Re-read because the intro rise may have been cut short by an early click, which also
+		// ends that rise.
 		cameraStart = mainCamera.transform.position;
+		timeElapsed = MOVE_TIME;
 		float elapsedTime = 0;
 		float animationTime = 1f;
 		while (elapsedTime < animationTime) {

@@ -41,9 +41,10 @@ public class MouseCursor : MonoBehaviour
 			float cursorPosX = Input.mousePosition.x;
 			float cursorPosY = Input.mousePosition.y;
 			cursorPosX -= cursorHotPoint.x;
-			cursorPosY -= cursorHotPoint.y;
+			cursorPosY += cursorHotPoint.y;
 			
-			// Input y is measured from the bottom, so it is flipped for GUI space.
+			// Input y is measured from the bottom, so it is flipped for GUI space, where the hot point
+			// lies below the texture's top.
 			GUI.Label (new Rect(cursorPosX, Screen.height - cursorPosY, desiredCursorSize.x, desiredCursorSize.y), cursor);
 		}
 	}

@@ -59,7 +59,8 @@ public class PowerupGUI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// -1 means no closing animation. Otherwise it holds seconds since the last point was spent.
+	/// -1 means no closing animation. Otherwise it holds the real time at which the last point was
+	/// spent, since the window stops scaled time.
 	/// </summary>
 	float closingAnim = -1;
 	
@@ -69,10 +70,9 @@ public class PowerupGUI : MonoBehaviour
 	{
 		if (closingAnim != -1)
 		{
-			closingAnim += Time.deltaTime;
 			// After half a second, the window shrinks 20 px per side each frame. For example,
 			// 400x350 reaches a height under 50 after 16 frames and then closes.
-			if (closingAnim > 0.5f)
+			if (Time.realtimeSinceStartup - closingAnim > 0.5f)
 			{
 				float ww = windowRect.width - 20;
 				float wh = windowRect.height - 20;
@@ -190,7 +190,7 @@ public class PowerupGUI : MonoBehaviour
 					newlyBoughtPowerups[nNewlyBoughtPowerups++] = p.id;
 					Hero.instance.unspentHeroPoints--;
 					if (Hero.instance.unspentHeroPoints == 0)
-						closingAnim = 0;
+						closingAnim = Time.realtimeSinceStartup;
 				}
 			}
 			GUILayout.BeginHorizontal();

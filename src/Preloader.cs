@@ -25,8 +25,8 @@ public class Preloader : MonoBehaviour {
 	void OnGUI() {
 		// logos
 		if (!daltavik.DrawLogo()) {
-			// An invisible full-screen button that swallows clicks while no logo is drawn.
-			if (GUI.Button(new Rect(0, 0, Screen.width, Screen.height), string.Empty, blank)) {}  
+			// An invisible full-screen button: a click anywhere but the logo skips the splash.
+			if (GUI.Button(new Rect(0, 0, Screen.width, Screen.height), string.Empty, blank)) { hasClicked = true; }  
 		}
 	}
 	

@@ -56,7 +56,7 @@ public class RotatingStatue : Selectable {
 	
 	public void Update() {
 		if (update) {
-			Rotate(curDirectionLetter[0]);
+			StartCoroutine(Rotate(curDirectionLetter[0]));
 			update = false;
 		}
 	}

@@ -59,6 +59,7 @@ public class ScreenShotCam : MonoBehaviour {
 			RenderTexture.active = null;
 			Destroy(rt);
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy(screenShot);
 			string filename = ScreenShotName();
 			FileStream f = new FileStream(filename, FileMode.Create);
 			BinaryWriter b = new BinaryWriter(f);

@@ -381,6 +381,10 @@ public class Usage_CorpseTalk : Usage
 		processParameters();
 		MyGUI.instance.SelectTarget(null);
 		MyGUI.instance.SetMessageText(message, displayDuration, icon, false);
+		if (bestowJumpmaster)
+		{
+			Hero.instance.AddPowerup(Powerup.JumpMasterSecret);
+		}
 		if (giveItem != null)
 		{
 			Inventory.instance.AddItem(giveItem, giveCount, true);

@@ -24,6 +24,8 @@ public class InventoryTests
 		Assert.Equal(1, Inventory.instance.GetNumItems("phone2"));
 		Assert.Equal(3, Inventory.instance.GetNumItems("flower_red"));
 		Assert.Equal(2, Inventory.instance.GetNumDifferentItems());
+		Assert.True(Inventory.instance.AddItem("spoon", 650, false));
+		Assert.Equal(650, Inventory.instance.GetNumItems("spoon"));
 	}
 
 	[Fact]

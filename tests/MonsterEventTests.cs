@@ -79,7 +79,7 @@ public class MonsterEventTests
 	public void SpiderChaseEndsWithItsMonstersGone()
 	{
 		World.P1();
-		World.Add(() => {
+		GameObject start = World.Add(() => {
 			GameObject region = Region(null, -20);
 			EventRegion_Spiderbeast e = region.AddComponent<EventRegion_Spiderbeast>();
 			e.eventCamera = EventCamera();
@@ -94,9 +94,13 @@ public class MonsterEventTests
 		Enter(-20);
 		Host.Run(5.5f);
 		Assert.Equal(2, Count("Spider"));
-		Assert.Equal(2f, ((Monster)Object.FindObjectOfType(typeof(Monster))).animation["run"].speed);
+		Monster spider = (Monster)Object.FindObjectOfType(typeof(Monster));
+		Assert.Equal(2f, spider.animation["run"].speed);
 		Assert.Equal(1, InputDrive.instance.controlsEnabled);
 		AssertSaving(true);
+		spider.transform.position = new Vector3(0, 0, 60);
+		Host.Run(0.1f);
+		Assert.False(start.GetComponent<EventRegion_Spiderbeast>().heroGotToEnd);
 		Enter(60);
 		Host.Run(30);
 		Assert.Equal(0, Count("Spider"));

@@ -35,6 +35,15 @@ public class PowerupTests
 		Assert.True(hero.HasPowerup(Powerup.MaxStamina1));
 		Assert.Equal(7.5f, hero.maxStamina, 3);
 		Assert.True(PlayerPrefs.HasKey("SaveGame~1~1"));
+
+		hero.unspentHeroPoints = 1;
+		Host.Frame();
+		Host.QueueClick("GUI_Powerup");
+		Host.Frame();
+		Host.QueueClick("Breathing Mastery 2");
+		Host.Run(1);
+		Assert.False(Host.Shows("Power Ups"));
+		Assert.True(hero.HasPowerup(Powerup.MaxStamina2));
 	}
 
 	[Fact]

@@ -30,9 +30,10 @@ public class StartTests
 		Assert.Contains(Host.LastScreen, e => e.Kind == "Button" && e.Image == "sponsor_logo" && e.Rect.x == 412 && e.Rect.y == 334);
 		Assert.InRange(Camera.main.backgroundColor.g, 0.33f, 0.4f);
 		Assert.DoesNotContain(Host.LastScreen, e => e.Image == "cursor");
+		GameObject.Find("Daltavik").GetComponent<MouseCursor>().cursorHotPoint = new Vector2(4, 8);
 		Host.SetMouse(512, 384);
 		Host.Frame();
-		Assert.Contains(Host.LastScreen, e => e.Kind == "Label" && e.Image == "cursor" && e.Rect.y == 384);
+		Assert.Contains(Host.LastScreen, e => e.Kind == "Label" && e.Image == "cursor" && e.Rect.x == 508 && e.Rect.y == 376);
 		Assert.False(Screen.showCursor);
 
 		Host.QueueClick("sponsor_logo");

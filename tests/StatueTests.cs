@@ -160,6 +160,12 @@ public class StatueTests
 		EventTests.Use(statues[7], "Set to P");
 		Host.Run(3);
 		Assert.Equal(1, Inventory.instance.GetNumItems("phone5"));
+
+		EventTests.Use(statues[7], "Set to X");
+		Host.Run(0.5f);
+		statues[7].update = true;
+		Host.Run(1.5f);
+		Assert.Equal("P", statues[7].curDirectionLetter);
 	}
 
 	[Fact]

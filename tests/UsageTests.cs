@@ -155,6 +155,10 @@ public class UsageTests
 		Assert.Equal(6, Hero.instance.totalHeroPoints);
 		Assert.Equal(1, Hero.instance.unspentHeroPoints);
 		Assert.True(PlayerPrefs.HasKey("SaveGame~1~1"));
+
+		World.P1();
+		Use(Info("corpsetalk", "Rest.`jumpmaster=1"));
+		Assert.True(Hero.instance.HasPowerup(Powerup.JumpMasterSecret));
 	}
 
 	[Fact]

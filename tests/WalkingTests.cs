@@ -55,6 +55,25 @@ public class WalkingTests
 	}
 
 	[Fact]
+	public void RightMouseButtonPressedBetweenFixedStepsTurnsWithTheMouse()
+	{
+		World.P1();
+		while (Time.frameCount % 6 != 0)
+			Host.Frame();
+		float fixedTime = Time.fixedTime;
+		Host.SetMouseButton(1, true);
+		Host.Frame();
+		Assert.Equal(fixedTime, Time.fixedTime);
+		Host.SetAxis("Mouse X", 0.5f);
+		Host.Run(0.5f);
+		Assert.True(Screen.lockCursor);
+		Assert.True(Hero.instance.transform.forward.x > 0.9f);
+		Host.SetMouseButton(1, false);
+		Host.Run(0.1f);
+		Assert.False(Screen.lockCursor);
+	}
+
+	[Fact]
 	public void WeaponKeysPickOwnedWeaponsAndPausedGameIgnoresInput()
 	{
 		World.P1();

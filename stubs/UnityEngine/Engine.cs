@@ -268,6 +268,7 @@ namespace UnityEngine
 			Input.NextFrame();
 			Time.frameCount++;
 			Time.frameDelta = Time.timeScale / 60f;
+			Time.realtimeSinceStartup += 1 / 60f;
 			Time.frameTime += Time.frameDelta;
 			Time.levelTime += Time.frameDelta;
 			StartPending();
@@ -432,6 +433,7 @@ namespace UnityEngine
 		public static float time { get { return inFixedStep ? fixedTime : frameTime; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
 		public static float timeSinceLevelLoad { get { return levelTime; } }
+		public static float realtimeSinceStartup { get; internal set; }
 
 		internal static void Reset()
 		{
@@ -441,6 +443,7 @@ namespace UnityEngine
 			fixedTime = 0;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1;
+			realtimeSinceStartup = 0;
 		}
 	}
 
