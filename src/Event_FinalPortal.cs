@@ -14,16 +14,12 @@ public class Event_FinalPortal : StateFlagHandler
     public AudioClip bgm;
     private GameObject[] bossMonsters;
 
-    public Event_FinalPortal()
-    {
-    }
-
     public override void OnStateFlagChanged(string stateFlag, int val)
     {
         // Zero or negative values are ignored, so clearing the flag never starts the fight.
         if (stateFlag == "Event_FinalPortal" && val > 0)
         {
-            base.StartCoroutine(this.DoEvent1());
+            StartCoroutine(this.DoEvent1());
         }
     }
 
@@ -41,7 +37,7 @@ public class Event_FinalPortal : StateFlagHandler
         // Spawn spots are counted first so the array is sized exactly; both passes must match on
         // the same child name or the fill loop overruns.
         int nLackeys = 0;
-        foreach (Transform child in base.transform.parent)
+        foreach (Transform child in transform.parent)
         {
             if (child.gameObject.name == "LackeySpawnSpot")
             {
@@ -50,17 +46,17 @@ public class Event_FinalPortal : StateFlagHandler
         }
         GameObject[] lackeys = new GameObject[nLackeys];
         int idx = 0;
-        foreach (Transform child in base.transform.parent)
+        foreach (Transform child in transform.parent)
         {
             if (child.gameObject.name == "LackeySpawnSpot")
             {
                 // Only direct children of this object's parent are scanned; spawn spots nested
                 // deeper are not found.
-                lackeys[idx++] = (GameObject)UnityEngine.Object.Instantiate(this.lackeyTemplate, child.transform.position, child.transform.rotation);
+                lackeys[idx++] = (GameObject)Instantiate(this.lackeyTemplate, child.transform.position, child.transform.rotation);
             }
         }
         int nBosses = 0;
-        foreach (Transform child in base.transform.parent)
+        foreach (Transform child in transform.parent)
         {
             if (child.gameObject.name == "BossSpawnSpot")
             {
@@ -69,11 +65,11 @@ public class Event_FinalPortal : StateFlagHandler
         }
         GameObject[] bosses = new GameObject[nBosses];
         idx = 0;
-        foreach (Transform child in base.transform.parent)
+        foreach (Transform child in transform.parent)
         {
             if (child.gameObject.name == "BossSpawnSpot")
             {
-                bosses[idx++] = (GameObject)UnityEngine.Object.Instantiate(this.bossTemplate, child.transform.position, child.transform.rotation);
+                bosses[idx++] = (GameObject)Instantiate(this.bossTemplate, child.transform.position, child.transform.rotation);
             }
         }
         MyGUI.instance.SetMessageText("This might get stressful...");
@@ -119,8 +115,8 @@ public class Event_FinalPortal : StateFlagHandler
             while (vol > 0f)
             {
                 yield return new WaitForFixedUpdate();
-                vol = vol - Time.fixedDeltaTime;
-                cameraAudio.volume = cameraAudio.volume - Time.fixedDeltaTime;
+                vol -= Time.fixedDeltaTime;
+                cameraAudio.volume -= Time.fixedDeltaTime;
             }
             cameraAudio.Stop();
             // Volume is restored so the camera's AudioSource is left at full level for later

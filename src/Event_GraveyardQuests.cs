@@ -12,10 +12,6 @@ public class Event_GraveyardQuests : MonoBehaviour
     public GameObject monsterTemplate;
     public AudioClip bgm;
 
-    public Event_GraveyardQuests()
-    {
-    }
-
     private void OnTriggerEnter(Collider byWho)
     {
         // The trigger flag is set before the coroutine starts, so re-entering the trigger or
@@ -23,7 +19,7 @@ public class Event_GraveyardQuests : MonoBehaviour
         if (GameState.instance.GetStateFlag("Event_GraveyardQuest_TriggerStart") == 0 && byWho.gameObject == Hero.instance.gameObject)
         {
             GameState.instance.SetStateFlag("Event_GraveyardQuest_TriggerStart", 1);
-            base.StartCoroutine(this.EngageEvent());
+            StartCoroutine(this.EngageEvent());
             return;
         }
     }

@@ -8,10 +8,6 @@ public class Event_Phonecall : MonoBehaviour
 {
     public AudioClip phoneSfx;
 
-    public Event_Phonecall()
-    {
-    }
-
     private void OnTriggerEnter(Collider byWho)
     {
         // The flag is set before starting so entering again does nothing, even if the phone swap
@@ -19,7 +15,7 @@ public class Event_Phonecall : MonoBehaviour
         if (GameState.instance.GetStateFlag("Event_Phonecall") == 0 && byWho.gameObject == Hero.instance.gameObject)
         {
             GameState.instance.SetStateFlag("Event_Phonecall", 1);
-            base.StartCoroutine(this.EngageEvent());
+            StartCoroutine(this.EngageEvent());
             return;
         }
     }

@@ -10,14 +10,10 @@ public class Event_StatueBlockade1 : MonoBehaviour
     public GameObject eventCamera;
     private string curSwitchName;
 
-    public Event_StatueBlockade1()
-    {
-    }
-
     public void DoEvent(string switchName)
     {
         this.curSwitchName = switchName;
-        base.StartCoroutine(this.EngageEvent());
+        StartCoroutine(this.EngageEvent());
     }
 
     /// <summary>
@@ -60,10 +56,10 @@ public class Event_StatueBlockade1 : MonoBehaviour
                 MyGUI.instance.SetMessageText("Hey, the statues are moving!");
             }
             GameState.instance.SetStateFlag("nTimesStatuesToggled1", nTimesToggled + 1);
-            base.GetComponentInChildren<AudioSource>().Play();
+            GetComponentInChildren<AudioSource>().Play();
             // Setting "StatueRaiseLower_" plus the switch name is what drives the statues; the
             // lowered flags checked below are expected to be set in response.
-            GameState.instance.SetStateFlag(string.Concat("StatueRaiseLower_", this.curSwitchName), 1);
+            GameState.instance.SetStateFlag("StatueRaiseLower_" + this.curSwitchName, 1);
             yield return new WaitForSeconds(3.6f);
             this.switchCameras(mainCamera, this.eventCamera, true);
             InputDrive.instance.controlsEnabled++;
@@ -79,7 +75,7 @@ public class Event_StatueBlockade1 : MonoBehaviour
                 GameState.instance.SetStateFlag("StatueRaiseLower_c", -1);
                 GameState.instance.SetStateFlag("StatueRaiseLower_d", -1);
                 GameState.instance.SetStateFlag("StatueRaiseLower_die1", -1);
-                base.GetComponentInChildren<AudioSource>().Play();
+                GetComponentInChildren<AudioSource>().Play();
                 yield return new WaitForSeconds(1f);
                 MyGUI.instance.SetMessageText("And now they're all going away!");
             }

@@ -10,16 +10,12 @@ public class Event_StatueBlockade2 : StateFlagHandler
     private int nTimesActivated;
     private string curSwitchName;
 
-    public Event_StatueBlockade2()
-    {
-    }
-
     public override void OnStateFlagChanged(string stateFlag, int val)
     {
         // Any value of the flag, including zero, activates every direct child named "Bookstand".
         if (stateFlag == "StatueBlockade2Active")
         {
-            foreach (Transform child in base.transform)
+            foreach (Transform child in transform)
             {
                 if (child.gameObject.name != "Bookstand")
                 {
@@ -33,7 +29,7 @@ public class Event_StatueBlockade2 : StateFlagHandler
     public void DoEvent(string switchName)
     {
         this.curSwitchName = switchName;
-        base.StartCoroutine(this.EngageEvent());
+        StartCoroutine(this.EngageEvent());
     }
 
     private void switchCameras(GameObject mainCamera, GameObject eventCamera, bool useMainCamera)
@@ -60,8 +56,8 @@ public class Event_StatueBlockade2 : StateFlagHandler
             this.switchCameras(mainCamera, this.eventCamera, false);
             int nTimesToggled = GameState.instance.GetStateFlag("nTimesStatuesToggled2");
             GameState.instance.SetStateFlag("nTimesStatuesToggled2", nTimesToggled + 1);
-            base.GetComponentInChildren<AudioSource>().Play();
-            GameState.instance.SetStateFlag(string.Concat("StatueRaiseLower_", this.curSwitchName), 1);
+            GetComponentInChildren<AudioSource>().Play();
+            GameState.instance.SetStateFlag("StatueRaiseLower_" + this.curSwitchName, 1);
             yield return new WaitForSeconds(3.6f);
             this.switchCameras(mainCamera, this.eventCamera, true);
             InputDrive.instance.controlsEnabled++;
@@ -77,7 +73,7 @@ public class Event_StatueBlockade2 : StateFlagHandler
                 GameState.instance.SetStateFlag("StatueRaiseLower_g", -1);
                 GameState.instance.SetStateFlag("StatueRaiseLower_h", -1);
                 GameState.instance.SetStateFlag("StatueRaiseLower_die2", -1);
-                base.GetComponentInChildren<AudioSource>().Play();
+                GetComponentInChildren<AudioSource>().Play();
                 yield return new WaitForSeconds(1f);
                 MyGUI.instance.SetMessageText("And now they're giving up and going away.");
             }

@@ -25,10 +25,6 @@ public class Introduction : MonoBehaviour
     private Texture2D logo;
     private Color overlayColor = Color.clear;
 
-    public Introduction()
-    {
-    }
-
     private void DrawStoryText()
     {
         if (this.fullStoryText == null)
@@ -171,17 +167,17 @@ public class Introduction : MonoBehaviour
     private void OnGUI()
     {
         // A full-screen invisible button: any click skips to the loading display.
-        if (GUI.Button(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), string.Empty, this.style))
+        if (GUI.Button(new Rect(0f, 0f, Screen.width, Screen.height), string.Empty, this.style))
         {
             this.showPct = true;
         }
         if (this.overlayColor != Color.clear)
         {
-            EUtils.fillRect(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.overlayColor);
+            EUtils.fillRect(new Rect(0f, 0f, Screen.width, Screen.height), this.overlayColor);
         }
         if (this.showLogo)
         {
-            GUI.DrawTexture(new Rect((float)((Screen.width - this.logo.width) / 2), (float)((Screen.height - this.logo.height) / 2), (float)this.logo.width, (float)this.logo.height), this.logo);
+            GUI.DrawTexture(new Rect((Screen.width - this.logo.width) / 2, (Screen.height - this.logo.height) / 2, this.logo.width, this.logo.height), this.logo);
         }
         this.DrawStoryText();
         if (this.showPct)
@@ -195,17 +191,17 @@ public class Introduction : MonoBehaviour
             }
             else
             {
-                str = string.Concat("Still Downloading... ", nPct, "%");
+                str = "Still Downloading... " + nPct + "%";
             }
 
             Vector2 sz = this.loadingLabelStyle.CalcSize(new GUIContent(str));
-            GUI.Label(new Rect((float)Screen.width - (sz.x + 10f), (float)Screen.height - (sz.y + 10f), sz.x, sz.y), str, this.loadingLabelStyle);
+            GUI.Label(new Rect(Screen.width - (sz.x + 10f), Screen.height - (sz.y + 10f), sz.x, sz.y), str, this.loadingLabelStyle);
 
             // The cutscene coroutine is stopped by name, which works because it was started by
             // name in Start.
             if (Application.CanStreamedLevelBeLoaded(2))
             {
-                base.StopCoroutine("EngageEvent");
+                StopCoroutine("EngageEvent");
                 Application.LoadLevel("MainMenu");
             }
         }
@@ -226,7 +222,7 @@ public class Introduction : MonoBehaviour
         this.curStoryText = string.Empty;
         this.storyTimer = Time.time;
         Vector2 sz = this.style.CalcSize(new GUIContent(this.fullStoryText));
-        this.storyRect = new Rect(((float)Screen.width - sz.x) / 2f, (float)Screen.height / 5f * offset, sz.x, sz.y);
+        this.storyRect = new Rect((Screen.width - sz.x) / 2f, Screen.height / 5f * offset, sz.x, sz.y);
     }
 
     private void Start()
@@ -245,6 +241,6 @@ public class Introduction : MonoBehaviour
         {
             this.logo = daltavikObj.GetComponent<Daltavik>().logo;
         }
-        base.StartCoroutine("EngageEvent");
+        StartCoroutine("EngageEvent");
     }
 }
