@@ -21,10 +21,8 @@ public class Event_StatueBlockade1 : MonoBehaviour
     /// </summary>
     private static double ease(double t, double b, double c, double d)
     {
-        double negChange = -c;
-        double ratio = t / d;
-        t = ratio;
-        return (negChange * ratio * (t - 2) + b);
+        t /= d;
+        return -c * t * (t - 2) + b;
     }
 
     private void switchCameras(GameObject mainCamera, GameObject eventCamera, bool useMainCamera)

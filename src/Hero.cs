@@ -211,9 +211,9 @@ public class Hero : CreatureBase {
 			GameObject attachPoint = EUtils.FindChildNamed(transform, "ProjectileSpawnSpot");
 			
 			GameObject newProjectile = (GameObject)Instantiate(fireballType, attachPoint.transform.position, attachPoint.transform.rotation);
-			var pl = newProjectile.GetComponent<Projectile>();
-			if ((bool)pl) {
-				pl.Setup(gameObject);
+			var projectile = newProjectile.GetComponent<Projectile>();
+			if (projectile) {
+				projectile.Setup(gameObject);
 			}
 			else {
 				Debug.LogError("No PROJECTILE!");
@@ -225,9 +225,7 @@ public class Hero : CreatureBase {
 
 	public void doSpeedBoost()
 	{
-		var id = GetComponent<InputDrive>();
-
-		id.turboSpeedDuration = 2f;
+		GetComponent<InputDrive>().turboSpeedDuration = 2f;
 	}
 
 	// NEW FOR LD08

@@ -356,8 +356,8 @@ public class InputDrive : MonoBehaviour {
 
 		CollisionFlags coll = pc.Move(moveDirection * Time.fixedDeltaTime);
 		// The ground and side-contact states for the next step come only from this Move.
-		grounded = ((((int)coll) & (int)CollisionFlags.Below) != 0);
-		canJumpNow = ((((int)coll) & (int)CollisionFlags.Sides) == 0);
+		grounded = ((coll & CollisionFlags.Below) != 0);
+		canJumpNow = ((coll & CollisionFlags.Sides) == 0);
 
 		transform.position = appearanceObject.transform.position;
 		transform.rotation = appearanceObject.transform.rotation;

@@ -252,7 +252,7 @@ public class Inventory : MonoBehaviour
 	
 		// Ceiling division, e.g. 23 items at 10 per page gives 3 pages; with no items it is 0 and
 		// curPage resets to 0.
-		int totalPages = Mathf.CeilToInt((float)this.nItems / (float)maxIconsToShow);
+		int totalPages = Mathf.CeilToInt((float)this.nItems / maxIconsToShow);
 		//
 		// Don't draw past the end of the list
 		//
@@ -615,10 +615,8 @@ public class Inventory : MonoBehaviour
 	/// </summary>
 	static double ease (double t, double b , double c, double d)
 	{
-		double cd = -c;
-		double td = t/d;
-		t = td;
-		return cd * td * (t - 2) + b;
+		t /= d;
+		return -c * t * (t - 2) + b;
 	}
 
 }

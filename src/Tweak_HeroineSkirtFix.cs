@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Tweak_HeroineSkirtFix : MonoBehaviour {
 	void Awake() {
-		SkinnedMeshRenderer smr = ((SkinnedMeshRenderer)GetComponent(typeof(SkinnedMeshRenderer)));
+		SkinnedMeshRenderer smr = (SkinnedMeshRenderer)GetComponent(typeof(SkinnedMeshRenderer));
 		Mesh mesh = smr.sharedMesh;
 		// Twice as many slots, the second half holding each vertex mirrored through the origin.
 		Vector3[] vertices = new Vector3[mesh.vertexCount*2];
