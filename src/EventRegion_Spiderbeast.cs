@@ -42,11 +42,11 @@ public class EventRegion_Spiderbeast : MonoBehaviour
 		GameObject mainCamera = GameObject.Find( "Main Camera" );
 		switchCameras( mainCamera, eventCamera, false );  
 		
-		AudioSource m = mainCamera.GetComponent<AudioSource>();
-		m.clip = bgm; 
-		m.loop = true; 
-		m.volume = 1f; 
-		m.Play();              		
+		AudioSource music = mainCamera.GetComponent<AudioSource>();
+		music.clip = bgm; 
+		music.loop = true; 
+		music.volume = 1f; 
+		music.Play();              		
 		
 		
 		// Create Monsters
@@ -179,7 +179,7 @@ public class EventRegion_Spiderbeast : MonoBehaviour
         yield return new WaitForFixedUpdate();
         sec -= Time.fixedDeltaTime;
         
-        m.volume -= Time.fixedDeltaTime;
+        music.volume -= Time.fixedDeltaTime;
       }
       
       yield return new WaitForSeconds( 2.0f );
@@ -188,9 +188,9 @@ public class EventRegion_Spiderbeast : MonoBehaviour
       InputDrive.instance.controlsEnabled++;
     } 
      
-    m.Stop();
+    music.Stop();
     // Volume is reset after stopping so the next user of this AudioSource starts at full volume.
-    m.volume = 1f;
+    music.volume = 1f;
     
     yield return new WaitForSeconds( 1.2f );
     MyGUI.instance.SetMessageText( "... well, that was... " );

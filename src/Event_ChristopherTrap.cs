@@ -164,8 +164,8 @@ public class Event_ChristopherTrap : StateFlagHandler
 		  yield return new WaitForFixedUpdate();
 		}while( MyGUI.instance.IsMessaging() );
 		
-    BecomeAMonster _BAM     = christopherTrap.GetComponent<BecomeAMonster>();
-    yield return _BAM.StartCoroutine( _BAM.Transition() );
+    BecomeAMonster becomeAMonster = christopherTrap.GetComponent<BecomeAMonster>();
+    yield return becomeAMonster.StartCoroutine( becomeAMonster.Transition() );
 		
 		
 		
@@ -190,11 +190,11 @@ public class Event_ChristopherTrap : StateFlagHandler
     }   
     
     
-    AudioSource m     = mainCamera.GetComponent<AudioSource>();
-		m.clip            = bgm; 
-		m.loop            = true; 
-		m.volume          = 1.0f; 
-		m.Play(); 
+    AudioSource music = mainCamera.GetComponent<AudioSource>();
+		music.clip        = bgm; 
+		music.loop        = true; 
+		music.volume      = 1.0f; 
+		music.Play(); 
     
     
     MyGUI.instance.SetMessageText( "I'll just shed your blood on the grave myself!",
@@ -249,8 +249,8 @@ public class Event_ChristopherTrap : StateFlagHandler
 		    if( Hero.instance.IsDead() ) {
 		    	diedEarly									= true;
 		    	    
-	    	  m.Stop();
-					m.volume = 1f;
+	    	  music.Stop();
+					music.volume = 1f;
 		    }
 		  }        
 		}while( timeSpent < 30 && bossAlive );
@@ -265,11 +265,11 @@ public class Event_ChristopherTrap : StateFlagHandler
 			  yield return new WaitForFixedUpdate();
 			  sec -= Time.fixedDeltaTime;
 			
-			  m.volume -= Time.fixedDeltaTime;
+			  music.volume -= Time.fixedDeltaTime;
 			}
     
-			m.Stop();
-			m.volume = 1f;		
+			music.Stop();
+			music.volume = 1f;		
     }
     
 		

@@ -413,23 +413,23 @@ public class Hero : CreatureBase {
 	{
 		int chooser = Random.Range(0, 100);
 
-		GameObject head = null;
+		GameObject template = null;
 
 		float wt = 0f;
 		foreach (LootOverride ovr in lootOverrides) {
 			wt += ovr.weight;
 
 			if (chooser <= wt) {
-				head = ovr.template;
+				template = ovr.template;
 				break;
 			}
 		}
 
-		if (head != null) {
+		if (template != null) {
 
-			GameObject instance = (GameObject)Instantiate(head, whereAt.position + new Vector3(0f, 1.5f, 0f), whereAt.rotation);
+			GameObject loot = (GameObject)Instantiate(template, whereAt.position + new Vector3(0f, 1.5f, 0f), whereAt.rotation);
 
-			return instance;
+			return loot;
 			
 		} else {
 			// use defaults
@@ -474,9 +474,9 @@ public class Hero : CreatureBase {
 				foreach (LootProfile prof in lootProfiles) {
 					if (prof.name == itemType) {
 
-						GameObject instance = (GameObject)Instantiate(prof.template, whereAt.position + new Vector3(0f, 1.5f, 0f), whereAt.rotation);
+						GameObject loot = (GameObject)Instantiate(prof.template, whereAt.position + new Vector3(0f, 1.5f, 0f), whereAt.rotation);
 
-						return instance;
+						return loot;
 					}
 				}
 				

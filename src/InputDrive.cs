@@ -47,9 +47,9 @@ public class InputDrive : MonoBehaviour {
 	{
 		appearanceObject = gameObject;
 
-		GameObject waterY = GameObject.Find("Waterline");
-		if (waterY) {
-			waterlineY = waterY.transform.position.y;
+		GameObject waterline = GameObject.Find("Waterline");
+		if (waterline) {
+			waterlineY = waterline.transform.position.y;
 		} else {
 			// With no Waterline object, the hero is underwater only through the water trigger.
 			waterlineY = -100f;	// basically, this is the effective setting for underwater = FALSE

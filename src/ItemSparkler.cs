@@ -44,8 +44,8 @@ public class ItemSparkler : StateFlagHandler
 				if (arrayIndex > 0)
 				{
 					// The integer Range excludes its maximum, so only filled entries are picked.
-					GameObject hiddenItemsToSparkle = hiddenItemsWithinRange[Random.Range(0, arrayIndex)];
-					this.transform.position = hiddenItemsToSparkle.transform.position;
+					GameObject hiddenItemToSparkle = hiddenItemsWithinRange[Random.Range(0, arrayIndex)];
+					this.transform.position = hiddenItemToSparkle.transform.position;
 					EUtils.setAllEmitters(this.gameObject, true);
 				}
 			}

@@ -33,13 +33,13 @@ public class ItemTemplate
 	{
 		// The fields are copied shallowly, so usageInfo is cloned on its own to keep the copies
 		// from sharing it.
-		ItemTemplate newkid = (ItemTemplate) this.MemberwiseClone();
+		ItemTemplate copy = (ItemTemplate) this.MemberwiseClone();
 
 		if (usageInfo != null) {
-			newkid.usageInfo = usageInfo.Clone();
+			copy.usageInfo = usageInfo.Clone();
 		}
 
-		return newkid;
+		return copy;
 	}
 
 

@@ -57,9 +57,9 @@ public class MouseCursor : MonoBehaviour
 		bool shouldShowCustomCursor = false;
 		// Flipped to GUI coordinates to match the boxes.
 		Vector2 mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-		foreach(Rect cursorPosition in this.cursorBoxes)
+		foreach(Rect cursorBox in this.cursorBoxes)
 		{
-			if (cursorPosition.Contains(mousePosition))
+			if (cursorBox.Contains(mousePosition))
 			{
 				shouldShowCustomCursor = true;
 				break;

@@ -141,7 +141,7 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 	void LateUpdate() {
 		if (Screen.showCursor && !Screen.lockCursor) {
 			Ray r = mainCamera.ScreenPointToRay(Input.mousePosition);
-			RaycastHit scrap;
+			RaycastHit hit;
 			// Layers 8, 1 and 2 are set and then inverted, so the raycast hits every layer except
 			// those three.
 			int layerMask = 1<<8; // Nothing in LayerMask 8
@@ -152,14 +152,14 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 
 			layerMask = ~(layerMask); // reverses layerMask to raycast against all other layers.
 			
-			bool hitSomething = Physics.Raycast(r,out scrap,100,layerMask);
+			bool hitSomething = Physics.Raycast(r,out hit,100,layerMask);
 			
 			Selectable s = null;
 			
 			// When the ray hits nothing, the previous highlight keeps glowing. Only a hit on a
 			// non-selectable object, or a hit while over the overlay, turns it off.
 			if (hitSomething) {
-				s = scrap.collider.gameObject.GetComponent<Selectable>();
+				s = hit.collider.gameObject.GetComponent<Selectable>();
 				if (s != null && !IsMouseOverGUI) {
 					if (lastHighlitObject != s) {
 						if (lastHighlitObject != null) {
@@ -183,11 +183,11 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 				// anywhere else that is not over the overlay clears both the world selection and
 				// the inventory selection.
 				if (mouseJustDown && s && s.enabled) {
-	                mouseDownCollision = scrap.collider;
+	                mouseDownCollision = hit.collider;
 				}
 				else if (mouseJustUp) {
-					if (s && s.enabled && mouseDownCollision == scrap.collider) {
-						SelectTarget(scrap.collider.GetComponent<Selectable>());
+					if (s && s.enabled && mouseDownCollision == hit.collider) {
+						SelectTarget(hit.collider.GetComponent<Selectable>());
 					}
 					else if(!IsMouseOverGUI){
 						SelectTarget(null);
@@ -244,9 +244,9 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 			heightOfUsagesAfterBody = bottomsection.CalcHeight(new GUIContent("(Get Closer To Use.)"),width);
 		}
 
-		float titlew = topsection.CalcHeight(new GUIContent(title), width);
+		float titleh = topsection.CalcHeight(new GUIContent(title), width);
 		float bodyh = body.calculateLayout(width - (topsection.padding.left+topsection.padding.right)) + topsection.padding.vertical;
-		float h = titlew + bodyh + heightOfUsagesAfterBody;
+		float h = titleh + bodyh + heightOfUsagesAfterBody;
 		h += topsection.padding.bottom;
 		// pos is in screen space with y pointing up, as from WorldToScreenPoint. Subtracting from
 		// pixelHeight converts it to GUI y pointing down, and the box is centred vertically on the
@@ -256,10 +256,10 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 			r = new Rect(pos.x - width, (mainCamera.pixelHeight - (pos.y + h/2)), width,h);
 		}
 		GUI.Box(r,title,topsection);
-		body.render(new Rect(r.x+topsection.padding.left,r.y+titlew+topsection.padding.top,width-topsection.padding.horizontal,bodyh));
+		body.render(new Rect(r.x+topsection.padding.left,r.y+titleh+topsection.padding.top,width-topsection.padding.horizontal,bodyh));
 		
 		int usageButtonPressed = -1;
-		float usagesY = r.y+titlew+topsection.padding.top+bodyh;
+		float usagesY = r.y+titleh+topsection.padding.top+bodyh;
 		if (closeEnoughToUse && !Usage.isUsing && usages!=null) {
 			for(int i = 0;i<usages.Length;i++){
 				if (usages[i].IsUsable()){
@@ -407,12 +407,12 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 			if (curSelected) {
 				distance = Vector3.Distance(curSelected.gameObject.transform.position, hero.transform.position);
 				if (distance < curSelected.detectionDistance) {
-					Vector3 vv = mainCamera.WorldToScreenPoint(curSelected.transform.position + new Vector3(0f,curSelected.yOffset,0f));
-					if (vv.x >= 0 && vv.x <= Screen.width && vv.y >= 0 && vv.y <= Screen.height && vv.z>=0) {
+					Vector3 screenPos = mainCamera.WorldToScreenPoint(curSelected.transform.position + new Vector3(0f,curSelected.yOffset,0f));
+					if (screenPos.x >= 0 && screenPos.x <= Screen.width && screenPos.y >= 0 && screenPos.y <= Screen.height && screenPos.z>=0) {
 						if (distance > curSelected.examineDistance) {
-							DrawSelectedInfo((Vector2)vv,false,curSelected.entityName, htmlGenericMsg, null, false);
+							DrawSelectedInfo((Vector2)screenPos,false,curSelected.entityName, htmlGenericMsg, null, false);
 						} else {
-							int k = DrawSelectedInfo((Vector2)vv,false,curSelected.entityName, htmlSelectedItem, curSelected.GetUsages(), distance <= curSelected.useDistance);
+							int k = DrawSelectedInfo((Vector2)screenPos,false,curSelected.entityName, htmlSelectedItem, curSelected.GetUsages(), distance <= curSelected.useDistance);
 							if (k != -1) {
 								Usage.doUsageRoutine(curSelected.GetUsages()[k],curSelected.gameObject,null);
 							}
@@ -444,26 +444,26 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 			RectOffset b = s.border;
 			float xtop = 40;
 			float ytop = 50;
-			Texture iconss = GetIcon(messageIcon);
+			Texture icon = GetIcon(messageIcon);
 			float iconWidth = 0;
 			float iconHeight = 0;
-			if (iconss) {
-				iconWidth = iconss.width + b.left + b.right;
-				iconHeight = iconss.height + b.top + b.bottom;
+			if (icon) {
+				iconWidth = icon.width + b.left + b.right;
+				iconHeight = icon.height + b.top + b.bottom;
 			}
 			
 			Rect r, r2;
 			if (messageHigh) {
 				r = new Rect(xtop,ytop,iconWidth,iconHeight);
 				r2 = new Rect(xtop+iconWidth,ytop,width+b.left+b.right,t+b.vertical);
-				GUI.Box(r,iconss, s);
+				GUI.Box(r,icon, s);
 				GUI.Box(r2,string.Empty, s);
 				htmlMessage.render(new Rect(xtop+iconWidth+b.left,ytop+b.top,width,t));
 			} else {
 				ytop+=40;
 				r = new Rect(xtop+width+b.left+b.right,ytop,iconWidth,iconHeight);
 				r2 = new Rect(xtop,ytop,width+b.horizontal,t+b.vertical);
-				GUI.Box(r,iconss, s);
+				GUI.Box(r,icon, s);
 				GUI.Box(r2,string.Empty, s);
 				htmlMessage.render(new Rect(xtop+b.left,ytop+b.top,width,t));
 			}

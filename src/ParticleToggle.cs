@@ -17,14 +17,14 @@ public class ParticleToggle : StateFlagHandler {
 	}
 
 	protected void Set() {
-		bool b = GameState.instance.IsState(stateFlagToActivate);
-		bool b2 = GameState.instance.IsState(stateFlagToDeactivate);
+		bool activate = GameState.instance.IsState(stateFlagToActivate);
+		bool deactivate = GameState.instance.IsState(stateFlagToDeactivate);
 		// The deactivate flag wins when both are set. When neither is set, the emitters are left
 		// as they are.
-		if (b && !b2) {
+		if (activate && !deactivate) {
 			EUtils.setAllEmitters(gameObject,true);
 		}
-		if (b2) {
+		if (deactivate) {
 			EUtils.setAllEmitters(gameObject,false);
 		}
 	}

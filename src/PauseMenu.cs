@@ -150,10 +150,10 @@ public class PauseMenu : MonoBehaviour
 			// Only a change of tab switches page. Diagnostics and Suicide are reached from Help
 			// and persist until another tab is picked. Picking the already-selected tab does
 			// nothing.
-			int nuStoolbarInt = GUILayout.Toolbar(toolbarInt, toolbarstrings);
-			if (nuStoolbarInt != toolbarInt)
+			int nuToolbarInt = GUILayout.Toolbar(toolbarInt, toolbarstrings);
+			if (nuToolbarInt != toolbarInt)
 			{
-				toolbarInt = nuStoolbarInt;
+				toolbarInt = nuToolbarInt;
 				switch (toolbarInt)
 				{
 				case 0:

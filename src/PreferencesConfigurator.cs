@@ -20,13 +20,13 @@ public class PreferencesConfigurator : MonoBehaviour
 	
 	GameObject FindShadowProjector()
 	{
-		return _LookIn (this.gameObject.transform);
+		return LookIn (this.gameObject.transform);
 	}
 	
 	/// <summary>
 	/// Depth-first search. It returns the first child, at any depth, with the exact name, or null.
 	/// </summary>
-	GameObject _LookIn(Transform parent)
+	GameObject LookIn(Transform parent)
 	{
 		foreach (Transform child in parent)
 		{
@@ -35,7 +35,7 @@ public class PreferencesConfigurator : MonoBehaviour
 				return child.gameObject;
 			}
 			
-			GameObject ret = _LookIn(child);
+			GameObject ret = LookIn(child);
 			if (ret != null)
 				return ret;
 		}

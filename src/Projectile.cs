@@ -79,18 +79,18 @@ public class Projectile : MonoBehaviour
 	{
 		EUtils.setAllEmitters(this.gameObject, false);
 		
-		Transform t = transform.Find("Flame");
-		if (t)
+		Transform flame = transform.Find("Flame");
+		if (flame)
 		{
 			// Detaches the flame so its particles can fade for 3 seconds after the projectile is
 			// gone. The light goes out at once.
-			t.parent = null;
-			Destroy(t.gameObject, 3);
+			flame.parent = null;
+			Destroy(flame.gameObject, 3);
 			
-			Transform flame = t.Find ("Lightsource");
-			if (flame)
+			Transform lightsource = flame.Find ("Lightsource");
+			if (lightsource)
 			{
-				Destroy(flame.gameObject);
+				Destroy(lightsource.gameObject);
 			}
 		}
 

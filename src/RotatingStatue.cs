@@ -41,12 +41,12 @@ public class RotatingStatue : Selectable {
 		usages = new Usage[4];
 		
 		// A fresh UsageInfo on each pass keeps the four usages from sharing one instance.
-		UsageInfo i = new UsageInfo();
+		UsageInfo info = new UsageInfo();
 		for (int loop = 0; loop < 4; ++loop) {
-			i.displayVerb = "Set to "+directionLetters[loop];
-			i.usageParams = string.Empty+directionLetters[loop];
-			usages[loop] = new Usage_RotateStatue(i);
-			i = i.Clone();
+			info.displayVerb = "Set to "+directionLetters[loop];
+			info.usageParams = string.Empty+directionLetters[loop];
+			usages[loop] = new Usage_RotateStatue(info);
+			info = info.Clone();
 		}
 	}
 	
